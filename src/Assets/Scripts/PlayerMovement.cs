@@ -5,7 +5,7 @@ using Photon.Pun;
 using UnityEngine.UI;
 using System.Linq;
 
-public class PlayerMovement : MonoBehaviour
+public class PlayerMovement : MonoBehaviour, IPunObservable
 {
     //MOVEMENT
     public float speed = 10f;
@@ -70,6 +70,10 @@ public class PlayerMovement : MonoBehaviour
         {
             Instantiate(cam, Vector3.zero, Quaternion.identity);
             uIWeapon = FindObjectOfType<UIWeapon>();
+        }
+        else
+        {
+            StartCoroutine(UpdateData());
         }
 
         //SET YOUR PLAYER NICKNAME
