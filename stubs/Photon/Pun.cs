@@ -43,7 +43,7 @@ public static class PhotonNetwork
     //WHAT WAS STILL TO COME IS DROPPED
     public static void Disconnect()
     {
-        while (server.Receive(actor) != null) { }
+        while (actor >= 0 && server.Receive(actor) != null) { }
         IsConnected = InLobby = false;
         server.Leave(actor);
     }
