@@ -29,7 +29,7 @@ public class Jobs
     //ALICE TURNS LEFT ONTO THE PICKUPS AT X 2
     void PickUp() => Run("Alice press A", "step 7", "Alice release A", "step 30");
 
-    void Fire() => Run("Alice press Mouse0", "step 1", "Alice release Mouse0");
+    string Fire() => Run("Alice press Mouse0", "step 1", "Alice release Mouse0");
 
     //X, Y OF THE FIRST OBJECT SO NAMED
     float[] At(string client, string name, params string[] before) => Regex.Match(Run(before.Append(client + " show").ToArray()), name + @" \(([^,]+), ([^)]+)\)").Groups.Values.Skip(1).Select(g => float.Parse(g.Value)).ToArray();
@@ -105,8 +105,7 @@ public class Jobs
         Run("Alice press A", "step 5", "Alice release A", "step 30");
         Assert.Contains("Player0 (3, 0.5)", Run("Alice show"));
         Shows("Bob", "Player0 \\(3, 0.5\\)\n.*\n.*Weapon \\(2.1, 0.8\\)");
-        Run("Alice press Space", "step 20", "Alice release Space", "step 1", "Alice press Space", "step 50");
-        float high = At("Alice", "Player0")[1];
+        float high = At("Alice", "Player0", "Alice press Space", "step 70")[1];
         Assert.True(high > 5 && At("Alice", "Player0", "step 10")[1] < high);
     }
 
@@ -125,8 +124,7 @@ public class Jobs
         PickUp();
         Fire();
         Fire();
-        Run("step 1");
-        Fire();
+        Assert.DoesNotContain("Exception", Fire());
         Shows("Alice", "Ammo \\(0, 0\\) \"\"\n.*\"\"\n.*alpha 0.*Simp Cannon \\(.*Simp Cannon \\(((?!Simp Cannon).)*$");
     }
 
