@@ -2,12 +2,14 @@
 using System.Text.RegularExpressions;
 using Xunit;
 
-public class Jobs
+public class Jobs : IDisposable
 {
     readonly string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
     readonly Host host;
 
     public Jobs() => host = new Host(folder, "Alice", "Bob");
+
+    public void Dispose() => Directory.Delete(folder, true);
 
     string Run(params string[] lines) => string.Concat(lines.Select(host.Do));
 
