@@ -30,7 +30,7 @@ public class Client
         return client.Do;
     }
 
-    //THE PREFABS, THOSE THAT PHOTONNETWORK.INSTANTIATE NAMES REGISTERED
+    //THE PREFABS, REGISTERED IF PHOTONNETWORK.INSTANTIATE NAMES THEM
     Client()
     {
         typeof(PlayerListItem).GetField("text", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(listItem.AddComponent<PlayerListItem>(), listItem.AddComponent<TMP_Text>());
@@ -44,7 +44,7 @@ public class Client
         GameObject background = Make("Background", camera.transform);
         background.AddComponent<SpriteRenderer>().sprite = Art("Background", 4);
         background.AddComponent<Parallax>().parallaxEffect = 0.5f;
-        GameObject effect = Register(Make("HitEffect"));
+        GameObject effect = Make("HitEffect");
         pickups = new[] { Pickup("GunPickup", Projectile("Bullet", 25, 20, effect), "Gun", 5), Pickup("CannonPickup", Projectile("Simp Cannon", 50, 15, effect), "Cannon", 2) };
         players = skins.Select((skin, i) => Player(i, camera)).ToArray();
         SceneManager.scenes.AddRange(new (string, Action)[] { ("FirstScene", () => Make("StartScene").AddComponent<StartSceneScript>()), ("MenuScene", MenuScene), ("GameScene", GameScene) });
@@ -199,9 +199,6 @@ public class Client
                 case "show":
                     output.WriteLine($"{SceneManager.GetActiveScene().name}, cursor {Cursor.lockState}{(Cursor.visible ? "" : " hidden")}, connected {PhotonNetwork.IsConnected}, in lobby {PhotonNetwork.InLobby}");
                     SceneManager.roots.ForEach(t => Show(t, 1));
-                    break;
-                default:
-                    output.WriteLine("?");
                     break;
             }
         }

@@ -1,4 +1,4 @@
-//A TEST A JOB OF ../shared/DESIGN.md, WITH THE RULES IT RESTS ON, TYPED TO THE HOST
+//A TEST A JOB OF ../shared/DESIGN.md, WITH ITS RULES, TYPED TO THE HOST
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -31,7 +31,7 @@ public class Jobs : IDisposable
     //ALICE TURNS LEFT ONTO THE PICKUPS AT X 2
     void PickUp() => Run("Alice press A", "step 7", "Alice release A", "step 30");
 
-    string Fire() => Run("Alice press Mouse0", "step 1", "Alice release Mouse0");
+    string Fire() => Run("Alice press Mouse0", "step 2", "Alice release Mouse0");
 
     //X, Y OF THE FIRST OBJECT SO NAMED
     float[] At(string client, string name, params string[] before) => Regex.Match(Run(before.Append(client + " show").ToArray()), name + @" \(([^,]+), ([^)]+)\)").Groups.Values.Skip(1).Select(g => float.Parse(g.Value)).ToArray();
@@ -44,7 +44,7 @@ public class Jobs : IDisposable
     }
 
     [Fact]
-    public void LauncherFreesTheCursorRestoresTheSkinAndReconnects()
+    public void LauncherFreesTheCursorRestoresTheSkinAndReconnectsForASecondRound()
     {
         File.WriteAllText(Path.Combine(folder, "Alice", "player_.file"), "{\"skinType\":2}");
         File.WriteAllText(Path.Combine(folder, "Bob", "player_.file"), "{");
@@ -53,6 +53,7 @@ public class Jobs : IDisposable
         Run("Alice click BackToLobby", "Alice click StartGame", "step 3", "Alice type createInput r1", "Alice click CreateRoom");
         Shows("Alice", "cursor None, connected True, in lobby True.*Skin2");
         Shows("Alice", "Room name:r1", "step 1");
+        Shows("Alice", "SpawnPlayers.*Player2", "Alice click StartGame", "step 1");
     }
 
     [Fact]
@@ -95,9 +96,7 @@ public class Jobs : IDisposable
     {
         Round(Join);
         Shows("Alice", "health 100/100.*Player0 \\(4, 0.5\\).*Al is a Simp\"\n.*Camera \\(4, 1.2\\).*Player1 \\(-4, 0.5\\)");
-        Shows("Bob", "Player1 \\(-4, 0.5\\).*Camera \\(-4, 1.2\\).*Player0 \\(4, 0.5\\)");
-        Run("Alice click BackToLobby", "Alice click StartGame", "step 3", "Alice type createInput r2", "Alice click CreateRoom", "step 1", "Alice click StartGame", "step 1");
-        Shows("Alice", "SpawnPlayers.*Player0");
+        Shows("Bob", "Player1 \\(-4, 0.5\\).*Camera \\(-4, 1.2\\).*Player0 \\(4, 0.5\\)((?!Pickup).)*(Pickup((?!Pickup).)*){2}$");
     }
 
     [Fact]
@@ -105,7 +104,6 @@ public class Jobs : IDisposable
     {
         Round(Join);
         Run("Alice press A", "step 5", "Alice release A", "step 30");
-        Assert.Contains("Player0 (3, 0.5)", Run("Alice show"));
         Shows("Bob", "Player0 \\(3, 0.5\\)\n.*\n.*Weapon \\(2.1, 0.8\\)");
         float high = At("Alice", "Player0", "Alice press Space", "step 70")[1];
         Assert.True(high > 5 && At("Alice", "Player0", "step 10")[1] < high);
@@ -136,8 +134,8 @@ public class Jobs : IDisposable
         Round(Join);
         PickUp();
         Fire();
-        Assert.Contains("Bullet (", Run("Bob show"));
-        Shows("Bob", "health 75/100((?!Bullet \\().)*HitEffect((?!Bullet \\().)*$", "step 40");
+        Assert.Contains("Simp Cannon (", Run("Bob show"));
+        Shows("Bob", "health 50/100((?!Cannon \\().)*HitEffect((?!Cannon \\(|HitEffect).)*$", "step 40");
         Assert.Contains("health 100/100", Run("Alice show"));
     }
 

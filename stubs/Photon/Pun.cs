@@ -9,7 +9,7 @@ namespace Photon.Pun;
 
 public static class PhotonNetwork
 {
-    //THE SERVER, AND THE PREFABS BY NAME (WHAT PUN FINDS IN RESOURCES): THE HOST'S
+    //THE HOST'S SERVER, AND PREFABS BY NAME (PUN'S RESOURCES)
     public static Server server;
     public static Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
     public static string NickName;
@@ -28,10 +28,14 @@ public static class PhotonNetwork
 
     public static bool IsMasterClient => players.Count > 0 && players[0].ActorNumber == actor;
 
+    //REFUSED UNTIL A DISCONNECT IS DONE
     public static void ConnectUsingSettings()
     {
         actor = actor < 0 ? server.AddClient() : actor;
-        server.Send(actor, "OnConnectedToMaster");
+        if (!IsConnected)
+        {
+            server.Send(actor, "OnConnectedToMaster");
+        }
     }
 
     public static void JoinLobby() => server.Send(actor, "OnJoinedLobby");
@@ -40,12 +44,15 @@ public static class PhotonNetwork
 
     public static void JoinRoom(string roomName) => server.Join(actor, roomName, NickName, false);
 
-    //WHAT WAS STILL TO COME IS DROPPED
+    //DROPS WHAT IS QUEUED; DONE AT ONDISCONNECTED
     public static void Disconnect()
     {
         while (actor >= 0 && server.Receive(actor) != null) { }
-        IsConnected = InLobby = false;
         server.Leave(actor);
+        if (IsConnected)
+        {
+            server.Send(actor, "OnDisconnected");
+        }
     }
 
     public static void LoadLevel(string levelName) => LoadLevel(SceneManager.scenes.FindIndex(s => s.name == levelName));
@@ -68,7 +75,7 @@ public static class PhotonNetwork
         return Make(prefabName, actor, id, at);
     }
 
-    //THE COPY IS MADE INACTIVE, GETS ITS VIEW'S OWNER, THEN IS ACTIVATED
+    //MADE INACTIVE, GIVEN ITS VIEW'S OWNER, THEN ACTIVATED
     static GameObject Make(string prefabName, int owner, int id, float[] at)
     {
         GameObject prefab = prefabs[prefabName];
@@ -83,7 +90,7 @@ public static class PhotonNetwork
         return copy;
     }
 
-    //EACH FRAME: WHAT THE SERVER SENT, IN ORDER, THEN WHAT MY VIEWS' OBSERVED COMPONENTS WRITE
+    //EACH FRAME: WHAT THE SERVER SENT, THEN WHAT MY VIEWS' OBSERVED COMPONENTS WRITE
     public static void Service()
     {
         for (object[] m; actor >= 0 && (m = server.Receive(actor)) != null;)
@@ -108,7 +115,7 @@ public static class PhotonNetwork
         }
     }
 
-    //A CALLBACK AFTER THE STATE IT CARRIES, OR ANOTHER CLIENT'S LOAD, COPY, RPC OR SERIALIZATION
+    //A CALLBACK AFTER ITS STATE, OR ANOTHER CLIENT'S LOAD, COPY, RPC OR SERIALIZATION
     static void Handle(object[] m)
     {
         switch (m[0])
@@ -137,6 +144,10 @@ public static class PhotonNetwork
                     Call("OnMasterClientSwitched", players[0]);
                 }
                 return;
+            case "OnDisconnected":
+                IsConnected = InLobby = false;
+                Call("OnDisconnected", DisconnectCause.DisconnectByClientLogic);
+                return;
             case "OnLeftRoom":
                 CurrentRoom = null;
                 players.Clear();
@@ -157,7 +168,7 @@ public static class PhotonNetwork
         Call((string)m[0]);
     }
 
-    //TO THE ENABLED CALLBACK TARGETS, IN THE ORDER THEY REGISTERED
+    //TO THE ENABLED TARGETS, IN THE ORDER THEY REGISTERED
     static void Call(string callback, params object[] args)
     {
         foreach (MonoBehaviourPunCallbacks target in targets.ToList().Where(targets.Contains))
@@ -206,6 +217,8 @@ public class MonoBehaviourPunCallbacks : MonoBehaviour
     public virtual void OnJoinedRoom() { }
 
     public virtual void OnLeftRoom() { }
+
+    public virtual void OnDisconnected(DisconnectCause cause) { }
 
     public virtual void OnPlayerEnteredRoom(Player newPlayer) { }
 

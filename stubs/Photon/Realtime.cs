@@ -11,3 +11,5 @@ public class Room
 {
     public string Name;
 }
+
+public enum DisconnectCause { DisconnectByClientLogic }

@@ -21,7 +21,7 @@ public class Server
 
     public void SendOthers(int client, params object[] message) => RoomOf(client).Where(c => c != client).ToList().ForEach(other => Send(other, message));
 
-    //CREATING IS REFUSED WHEN THE NAME IS TAKEN, JOINING WHEN THERE IS NO SUCH ROOM; AN EMPTY ROOM IS NONE
+    //CREATE IS REFUSED IF THE NAME IS TAKEN, JOIN IF NO SUCH ROOM; AN EMPTY ROOM IS NONE
     public void Join(int client, string room, string nickName, bool create)
     {
         if (create == rooms.GetValueOrDefault(room)?.Count > 0)

@@ -17,7 +17,7 @@ public static class SceneManager
 
     public static void LoadScene(string sceneName) => LoadScene(scenes.FindIndex(s => s.name == sceneName));
 
-    //DESTROY THE SCENE'S OBJECTS, BUILD THE NEW SCENE, WAKE IT, THEN TELL
+    //DESTROY THE OLD, BUILD AND WAKE THE NEW, THEN TELL
     public static void LoadScene(int sceneBuildIndex)
     {
         roots.ToList().ForEach(t => t.gameObject.Kill());

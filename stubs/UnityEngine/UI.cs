@@ -14,7 +14,7 @@ public class InputField : Behaviour
 public class Image : Behaviour
 {
     public Sprite sprite;
-    public Color color = new Color { r = 1, g = 1, b = 1, a = 1 };
+    public Color color = new Color { a = 1 };
     public Material material;
 }
 

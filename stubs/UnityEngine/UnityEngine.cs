@@ -1,4 +1,4 @@
-//PLAIN STAND-IN FOR THE UNITY ENGINE, NOT UNITY'S CODE: WHAT THE SCRIPTS CALL, AND THE FRAME THE HOST RUNS
+//PLAIN STAND-IN FOR THE UNITY ENGINE, NOT UNITY'S CODE: WHAT THE SCRIPTS CALL, AND THE HOST'S FRAME
 using System.Collections;
 using System.Reflection;
 using Numerics = System.Numerics;
@@ -17,7 +17,7 @@ public class Object
 
     public static GameObject Instantiate(GameObject original, Transform parent) => Instantiate(original, original.transform.localPosition, original.transform.localRotation, parent);
 
-    //COPY THE HIERARCHY, POINT FIELDS THAT POINT INTO IT AT THE COPIES, WAKE AN ACTIVE COPY
+    //COPY THE HIERARCHY, FIELDS INTO IT POINT AT THE COPIES; WAKE AN ACTIVE COPY
     public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation, Transform parent = null)
     {
         Dictionary<Object, Object> copies = new Dictionary<Object, Object>();
@@ -45,7 +45,7 @@ public class GameObject : Object
     public Transform transform;
     internal List<Component> components = new List<Component>();
 
-    //RECTTRANSFORM FOR UI OBJECTS; MADE WHILE A SCENE IS BUILT, IT IS IN THAT SCENE, ELSE A PREFAB
+    //RECTTRANSFORM FOR UI; IN THE SCENE BEING BUILT, ELSE A PREFAB
     public GameObject(string name, params Type[] components)
     {
         this.name = name;
@@ -160,7 +160,7 @@ public class Transform : Component
     public Vector3 localPosition;
     public Quaternion localRotation = Quaternion.identity;
     public Vector3 localScale = Vector3.one;
-    //THE HOST WALKS THE HIERARCHY THROUGH THE CHILDREN
+    //THE HOST WALKS THE CHILDREN
     public List<Transform> children = new List<Transform>();
     internal Transform parentTransform;
 
@@ -190,7 +190,7 @@ public class Transform : Component
 
 public class RectTransform : Transform { }
 
-//ONE FRAME OF THE GAME LOOP, RUN BY THE HOST, AND THE MESSAGES TO THE SCRIPTS
+//THE HOST'S FRAME, AND THE MESSAGES TO THE SCRIPTS
 public static class Engine
 {
     internal static List<(MonoBehaviour b, IEnumerator routine)> routines = new List<(MonoBehaviour, IEnumerator)>();
@@ -211,7 +211,7 @@ public static class Engine
         Input.down.Clear();
     }
 
-    //START FOR NEW ONES, THEN THE MESSAGE, TO ENABLED BEHAVIOURS ON ACTIVE OBJECTS
+    //START FOR NEW ONES, THEN THE MESSAGE, TO ENABLED ACTIVE BEHAVIOURS
     static void Each(string message)
     {
         foreach (MonoBehaviour b in Object.FindObjectsOfType<MonoBehaviour>().Where(b => b && b.enabled && b.gameObject.activeInHierarchy))
@@ -239,7 +239,7 @@ public static class Engine
         }
     }
 
-    //IN AN ACTIVE OBJECT OF THE SCENE AND ITS ACTIVE CHILDREN: AWAKE (ONCE) AND ONENABLE, OR ONDISABLE
+    //TO AN ACTIVE SCENE OBJECT AND ITS ACTIVE CHILDREN: AWAKE (ONCE) AND ONENABLE, OR ONDISABLE
     internal static void Message(GameObject go, bool on)
     {
         if (SceneManager.loading || !go.activeInHierarchy || !SceneManager.roots.Contains(Root(go.transform)))
@@ -285,7 +285,7 @@ public static class Physics2D
 
     static float Top(BoxCollider2D b) => b.transform.position.y + b.size.y / 2;
 
-    //MOVE, FALL UNLESS KINEMATIC, LAND ON SOLID COLLIDERS; TELL BOTH OBJECTS WHEN TWO COLLIDERS START TO OVERLAP
+    //MOVE, FALL UNLESS KINEMATIC, LAND ON SOLID COLLIDERS; TELL BOTH OF A NEW OVERLAP
     internal static void Step()
     {
         BoxCollider2D[] boxes = Boxes().ToArray();
@@ -391,7 +391,7 @@ public struct Quaternion
 
 public struct Color
 {
-    public float r, g, b, a;
+    public float a;
 }
 
 public struct Bounds
@@ -413,7 +413,7 @@ public class Rigidbody2D : Component
     public RigidbodyInterpolation2D interpolation;
 }
 
-public enum RigidbodyInterpolation2D { None, Interpolate }
+public enum RigidbodyInterpolation2D { None }
 
 public class Collider2D : Behaviour
 {
@@ -481,7 +481,7 @@ public static class Input
 
     public static float GetAxisRaw(string axisName) => (GetKey(KeyCode.D) || GetKey(KeyCode.RightArrow) ? 1 : 0) - (GetKey(KeyCode.A) || GetKey(KeyCode.LeftArrow) ? 1 : 0);
 
-    //THE HOST'S KEYBOARD: A KEY IS DOWN IN THE FIRST FRAME IT IS HELD
+    //THE HOST'S KEYS: DOWN IN THE FIRST FRAME HELD
     public static void Press(KeyCode key) => (held.Add(key) ? down : held).Add(key);
 
     public static void Release(KeyCode key) => held.Remove(key);

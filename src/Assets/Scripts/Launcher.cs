@@ -56,6 +56,15 @@ public class Launcher : MonoBehaviourPunCallbacks
         }
 
         //CONNECT THE PLAYER TO THE HOST (SERVER)
+        else
+        {
+            PhotonNetwork.ConnectUsingSettings();
+        }
+    }
+
+    //CONNECT ONCE DISCONNECTED
+    public override void OnDisconnected(DisconnectCause cause)
+    {
         PhotonNetwork.ConnectUsingSettings();
     }
 

@@ -60,6 +60,7 @@ public class PlayerMovement : MonoBehaviour, IPunObservable
     public GameObject projectile;
     public int ammo;
     public bool hasWeapon;
+    private bool fire; //MOUSE0 DOWN SINCE THE LAST FIXED STEP
 
     private PhotonView view;
     //WE NEED TO AWAKEN THE PHOTONVIEW.ISMINE.
@@ -131,6 +132,13 @@ public class PlayerMovement : MonoBehaviour, IPunObservable
 
             Shoot();
         }
+        fire = false;
+    }
+
+    //KEY-DOWN IS READ EACH FRAME
+    private void Update()
+    {
+        fire |= Input.GetKeyDown(KeyCode.Mouse0);
     }
   
   //WEAPONS METHOD NECESARRY INFO
@@ -229,7 +237,7 @@ public class PlayerMovement : MonoBehaviour, IPunObservable
                 RemoveWeapon();
             }
 
-            if (Input.GetKeyDown(KeyCode.Mouse0) && ammo > 0)
+            if (fire && ammo > 0)
             {
                 ammo--;
 

@@ -34,7 +34,7 @@ public class Projectile : MonoBehaviour
     //ON TRIGGER ENTER ALSO SPAWNED A EFFECT. IF PLAYER COLLIDER AND THE VIEW IS MINE RUN THE METHOD THAT DECREASE THE HP.
     private void OnTriggerEnter2D(Collider2D collision)
     {
-        PhotonNetwork.Instantiate(effect.name, collision.transform.position, Quaternion.identity);
+        Instantiate(effect, collision.transform.position, Quaternion.identity);
         if (collision.tag == "Player" )
         {
             if (collision.GetComponent<PhotonView>().IsMine)

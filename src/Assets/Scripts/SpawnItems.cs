@@ -11,6 +11,10 @@ public class SpawnItems : MonoBehaviour
     //WHEN SCENE STARTS IT RUNS METHOD SPAWNITEM
     private void Start()
     {
+        if (!PhotonNetwork.IsMasterClient)
+        {
+            return;
+        }
         foreach (Transform position in pos)
         {
             PhotonNetwork.Instantiate(items[Random.Range(0, items.Length)].name, position.position, Quaternion.identity);
