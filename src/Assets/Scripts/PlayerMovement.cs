@@ -111,7 +111,7 @@ public class PlayerMovement : MonoBehaviour, IPunObservable
                 if (winner.FirstOrDefault().view.IsMine)
                 {
                     //WINN
-                    if (winner.ToList().Count() == 1)
+                    if (winner.Count() == 1)
                     {
                         FindObjectOfType<CameraScript>().SetWinImage();
                     }
@@ -290,7 +290,6 @@ public class PlayerMovement : MonoBehaviour, IPunObservable
     private void FireProjectile()
     {
         //WE USE WEAPON TRANSFORM POSITION AND ROTATION
-        GameObject p = Instantiate(projectile, weapon_Transform.position, weapon_Transform.rotation);
-
+        Instantiate(projectile, weapon_Transform.position, weapon_Transform.rotation);
     }
 }

@@ -95,10 +95,10 @@ public class PlayerStats : MonoBehaviour
 
 
         //CHECK IF AT LEAST 1
-        if (target.Count() >= 1)
+        if (target.Count >= 1)
         {
             //CREATING A CAMERA REFERENCE, 
-            PlayerMovement newTarget = target[Random.Range(0, target.Count())].GetComponent<PlayerMovement>();
+            PlayerMovement newTarget = target[Random.Range(0, target.Count)].GetComponent<PlayerMovement>();
             cam.target = newTarget.transform;
             cam.FollowPlayerWhenDead();
         }

@@ -39,7 +39,7 @@ public class Projectile : MonoBehaviour
         {
             if (collision.GetComponent<PhotonView>().IsMine)
             {
-                collision.GetComponent<PhotonView>().GetComponent<PlayerStats>().TakeDamage(damage);
+                collision.GetComponent<PlayerStats>().TakeDamage(damage);
             }
         }
         Destroy(this.gameObject);

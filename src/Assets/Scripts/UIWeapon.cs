@@ -11,7 +11,7 @@ public class UIWeapon : MonoBehaviour
     public Image weaponUI;
     public void SetWeaponUI(string Ammo, string WeaponName, Sprite WeaponUI)
     {
-        var imageName = weaponUI.gameObject.GetComponent<RectTransform>(); //RECT TRANSFORM FOR DIFRENCE SCALE SIZES FOR DIFRENCE WEAPONS
+        var imageName = weaponUI.GetComponent<RectTransform>(); //RECT TRANSFORM FOR DIFRENCE SCALE SIZES FOR DIFRENCE WEAPONS
         if (WeaponName == "Simp Cannon")
         {
             imageName.localScale = new Vector3(3,3,1);
