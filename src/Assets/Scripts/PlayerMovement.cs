@@ -104,14 +104,14 @@ public class PlayerMovement : MonoBehaviour, IPunObservable
         if (PhotonNetwork.PlayerList.Length > 1)
         {
 
-            var winner = FindObjectsOfType<PlayerMovement>().Where(x => x.isAlive); //  LINQ expression 
+            var alive = FindObjectsOfType<PlayerMovement>().Where(x => x.isAlive); //  LINQ expression 
 
-            if (winner.Any())
+            if (alive.Any())
             {
-                if (winner.FirstOrDefault().view.IsMine)
+                if (alive.FirstOrDefault().view.IsMine)
                 {
                     //WINN
-                    if (winner.Count() == 1)
+                    if (alive.Count() == 1)
                     {
                         FindObjectOfType<CameraScript>().SetWinImage();
                     }

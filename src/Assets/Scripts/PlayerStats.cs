@@ -91,14 +91,14 @@ public class PlayerStats : MonoBehaviour
     private void FindOtherPlayerCam()
     {
         // CREATE LIST AND EDIT THE WHERE CLAUSE BY CHECK THE HP, IF NOT 0 IT ADDS TO THE LIST
-        var target = FindObjectsOfType<PlayerStats>().Where(x => x.currentHealth > 0).ToList(); //LINQ EXPRESSION
+        var alive = FindObjectsOfType<PlayerStats>().Where(x => x.currentHealth > 0).ToList(); //LINQ EXPRESSION
 
 
         //CHECK IF AT LEAST 1
-        if (target.Count >= 1)
+        if (alive.Count >= 1)
         {
             //CREATING A CAMERA REFERENCE, 
-            PlayerMovement newTarget = target[Random.Range(0, target.Count)].GetComponent<PlayerMovement>();
+            PlayerMovement newTarget = alive[Random.Range(0, alive.Count)].GetComponent<PlayerMovement>();
             cam.target = newTarget.transform;
             cam.FollowPlayerWhenDead();
         }

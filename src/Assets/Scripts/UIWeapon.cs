@@ -9,23 +9,23 @@ public class UIWeapon : MonoBehaviour
     public Text ammo;
     public Text weaponName;
     public Image weaponUI;
-    public void SetWeaponUI(string Ammo, string WeaponName, Sprite WeaponUI)
+    public void SetWeaponUI(string Ammo, string WeaponName, Sprite WeaponSprite)
     {
-        var imageName = weaponUI.GetComponent<RectTransform>(); //RECT TRANSFORM FOR DIFRENCE SCALE SIZES FOR DIFRENCE WEAPONS
+        var imageRect = weaponUI.GetComponent<RectTransform>(); //RECT TRANSFORM FOR DIFRENCE SCALE SIZES FOR DIFRENCE WEAPONS
         if (WeaponName == "Simp Cannon")
         {
-            imageName.localScale = new Vector3(3,3,1);
+            imageRect.localScale = new Vector3(3,3,1);
         }
         else
         {
-            imageName.localScale = Vector3.one;
+            imageRect.localScale = Vector3.one;
         }
         ammo.text = "X" + Ammo;
         weaponName.text = WeaponName;
         Color temp = weaponUI.color;
         temp.a = 1;
         weaponUI.color = temp;
-        weaponUI.sprite = WeaponUI;
+        weaponUI.sprite = WeaponSprite;
     }
 
     public void RemoveWeaponUI()
