@@ -1,13 +1,13 @@
-//A TEST A JOB OF ../shared/DESIGN.md, WITH ITS RULES, TYPED TO THE HOST
+//EACH TEST PLAYS A PART OF THE GAME, WITH ITS RULES, AS A USER TYPES IT TO THE HOST
 using System.Text.RegularExpressions;
 using Xunit;
 
-public class Jobs : IDisposable
+public class GameTests : IDisposable
 {
     readonly string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
     readonly Host host;
 
-    public Jobs() => host = new Host(folder, "Alice", "Bob");
+    public GameTests() => host = new Host(folder, "Alice", "Bob");
 
     public void Dispose() => Directory.Delete(folder, true);
 
